@@ -120,7 +120,7 @@ public class AStar : MonoBehaviour {
 		float diff=Mathf.Abs(tcircle.transform.position.x-targetCircle.transform.position.x)+Mathf.Abs(tcircle.transform.position.y-targetCircle.transform.position.y);
 		// Circles never owned by player 1 get a flat 8 added to their estimate, steering routes
 		// through known ground.
-		if(tcircle.hasBeenOwnedMyPlayer1==false){
+		if(tcircle.hasBeenOwnedMyPlayer1==0){
 			diff+=8;
 		}
 		return diff;

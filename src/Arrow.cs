@@ -79,7 +79,7 @@ public class Arrow : MonoBehaviour {
 		}
 	}
 	void FixedUpdate() {
-		if(general.isPaused==false){
+		if(general.isPaused==0){
 			MoveAround();
 		}
 	}
@@ -87,7 +87,7 @@ public class Arrow : MonoBehaviour {
 		currentPos=new Vector2(transform.position.x,transform.position.y);
 		// Checks the next position, so the arrow is removed before leaving the connected region
 		// area.
-		if(circle.PointIsInCircleOrConnectedCircles(transform.position.x+hspeed,transform.position.y+vspeed,0.2f)==false){
+		if(circle.PointIsInCircleOrConnectedCircles(transform.position.x+hspeed,transform.position.y+vspeed,0.2f)==0){
 			Remove();
 		}
 
@@ -103,7 +103,7 @@ public class Arrow : MonoBehaviour {
 					ApplyPoisonsAndOthers(targetThing);
 					// Knockback origin is one step behind the impact, pushing hits along the
 					// flight direction.
-					targetThing.TakeDamage(damageX,shootingThing,false,false,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
+					targetThing.TakeDamage(damageX,shootingThing,0,0,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
 				}
 			} else {
 				// Line attackers skip the splash effect, since they already damaged along their
@@ -112,10 +112,10 @@ public class Arrow : MonoBehaviour {
 					generateMap.CreateSplashEffect(currentPos.x,currentPos.y,thingType);
 				}
 				for(int i=0; i<circle.things.Count; i++){
-					if(circle.things[i].CanBeFoughtByPlayer(player)){
+					if(circle.things[i].CanBeFoughtByPlayer(player)==1){
 						if(Vector2.Distance(currentPos,circle.things[i].currentPos)<=thingType.splashRadius){
 							ApplyPoisonsAndOthers(circle.things[i]);
-							circle.things[i].TakeDamage(damageX,shootingThing,false,false,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
+							circle.things[i].TakeDamage(damageX,shootingThing,0,0,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
 						}
 					}
 				}
@@ -123,10 +123,10 @@ public class Arrow : MonoBehaviour {
 				// region edges.
 				foreach(Circle tcircle in circle.connectedCircles){
 					for(int j=0; j<tcircle.things.Count; j++){
-						if(tcircle.things[j].CanBeFoughtByPlayer(player)){
+						if(tcircle.things[j].CanBeFoughtByPlayer(player)==1){
 							if(Vector2.Distance(currentPos,tcircle.things[j].currentPos)<=thingType.splashRadius){
 								ApplyPoisonsAndOthers(tcircle.things[j]);
-								tcircle.things[j].TakeDamage(damageX,shootingThing,false,false,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
+								tcircle.things[j].TakeDamage(damageX,shootingThing,0,0,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
 							}
 						}
 					}
@@ -137,19 +137,19 @@ public class Arrow : MonoBehaviour {
 			//attack what's in line upon walk
 			float damageX=thingType.damage*Time.deltaTime;
 			for(int i=0; i<circle.things.Count; i++){
-				if(circle.things[i].CanBeFoughtByPlayer(player)){
+				if(circle.things[i].CanBeFoughtByPlayer(player)==1){
 					if(Vector2.Distance(currentPos,circle.things[i].currentPos)<=thingType.lineAttackRadius){
 						ApplyPoisonsAndOthers(circle.things[i]);
-						circle.things[i].TakeDamage(damageX,shootingThing,false,false,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
+						circle.things[i].TakeDamage(damageX,shootingThing,0,0,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
 					}
 				}
 			}
 			foreach(Circle tcircle in circle.connectedCircles){
 				for(int j=0; j<tcircle.things.Count; j++){
-					if(tcircle.things[j].CanBeFoughtByPlayer(player)){
+					if(tcircle.things[j].CanBeFoughtByPlayer(player)==1){
 						if(Vector2.Distance(currentPos,tcircle.things[j].currentPos)<=thingType.lineAttackRadius){
 							ApplyPoisonsAndOthers(tcircle.things[j]);
-							tcircle.things[j].TakeDamage(damageX,shootingThing,false,false,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
+							tcircle.things[j].TakeDamage(damageX,shootingThing,0,0,currentPos-realSpeed*unitVector,thingType.knockBackDistance);
 						}
 					}
 				}
