@@ -333,11 +333,10 @@ public class Circle : MonoBehaviour
     {
         if (connectedCircles.Count > minNrOfConnections)
         {
-            // UnityEngine.Random.Range(int, int) excludes the upper bound, so with Count - 1 as
-            // the upper bound the last entry in connectedCircles is never picked. With two
-            // connections only index 0 can be chosen. The RoundToInt wrapper has no effect on an
-            // int result.
-            int rnd = Mathf.RoundToInt(Random.Range(0, connectedCircles.Count - 1));
+            // UnityEngine.Random.Range(int, int) excludes the upper bound, so Count as the upper
+            // bound lets every entry in connectedCircles be picked. The RoundToInt wrapper has no
+            // effect on an int result.
+            int rnd = Mathf.RoundToInt(Random.Range(0, connectedCircles.Count));
 
             DisconnectFromConnectedCircleNr(rnd);
         }
@@ -800,11 +799,10 @@ public class Circle : MonoBehaviour
 
     public void WipeOutEverything()
     {
-        // This iterates by index over the live list. Any thing that removes itself from things
-        // inside Destroy shifts the list during the loop.
-        for (int i = 0; i < things.Count; i++)
+        // Destroy removes each thing from things, so the first entry is taken until none is left.
+        while (things.Count > 0)
         {
-            things[i].Destroy(null);
+            things[0].Destroy(null);
         }
     }
 }

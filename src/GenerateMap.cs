@@ -366,13 +366,13 @@ public class GenerateMap : MonoBehaviour
 		switch(tdirection)
 		{
 		case 0:
-			tshiftedx = -general.circleSizeInNodes / 2;
+			tshiftedx = general.circleSizeInNodes / 2;
 			break;
 		case 1:
 			tshiftedy = general.circleSizeInNodes / 2;
 			break;
 		case 2:
-			tshiftedx = general.circleSizeInNodes / 2;
+			tshiftedx = -general.circleSizeInNodes / 2;
 			break;
 		case 3:
 			tshiftedy = -general.circleSizeInNodes / 2;
