@@ -147,6 +147,7 @@ public class JobTests
 	public void TheTowerShootsAHostileDead()
 	{
 		Play play = Play.NewGame();
+		foreach (Circle c in play.Start.connectedCircles) c.WipeOutEverything();
 		Thing zombie = play.Make("Zombie", play.Start, 2);
 		for (int i = 0; i < 100 && zombie != null; i++) play.Run("run 20");
 		Assert.True(zombie == null);
@@ -170,6 +171,7 @@ public class JobTests
 	public void AWorkerAtItsThresholdBecomesAStrongerWorkerAndStaysSelected()
 	{
 		Play play = Play.NewGame();
+		Build(play, "Storehouse", 0, -3);
 		play.Run(play.MouseOn(play.Find("Worker", 1)), "click left");
 		Thing worker = play.UI.selectedThings[0];
 		worker.xp = worker.thingType.xpToNextLevel - 1;
@@ -261,6 +263,7 @@ public class JobTests
 		Directory.SetCurrentDirectory(folder);
 		Play play = Play.NewGame();
 		Build(play, "Storehouse", 0, -3);
+		play.Find("Tower", 1).hp = 77;
 		play.Run("run 50", "press ShowIngameMenu", "press SaveGame");
 		Assert.True(File.Exists(Path.Combine(folder, "Saves", "savegame.sav")));
 		string circles = play.Run("circles");
@@ -285,7 +288,7 @@ public class JobTests
 	{
 		string text = "";
 		foreach (Thing t in play.general.allThings)
-			text += t.thingType.name + " " + t.player.id + " " + play.general.circles.IndexOf(t.circle) + " " + t.transform.position.x + " " + t.transform.position.y + "\n";
+			text += t.thingType.name + " " + t.player.id + " " + play.general.circles.IndexOf(t.circle) + " " + t.transform.position.x + " " + t.transform.position.y + " " + t.hp + "\n";
 		return text;
 	}
 
