@@ -103,7 +103,6 @@ public class RuleTests
 
 		play.Run("click right");
 		play.Human.resources[0] = 10;
-		play.general.manageContent.thingTypes.ForEach(t => { });
 		ThingButton button = System.Array.Find(Object.FindObjectsOfType<ThingButton>(), b => b.thingType == storehouse);
 		button.Click();
 		Assert.Null(play.UI.creatingThing.thingType);
