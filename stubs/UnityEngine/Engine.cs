@@ -139,7 +139,7 @@ namespace UnityEngine
 			g.destroyed = true;
 			foreach (Component c in g.components) c.destroyed = true;
 			foreach (Transform child in g.transform.children) MarkDestroyed(child.gameObject);
-			if (g.transform.parent != null && !g.transform.parent.destroyed) g.transform.parentTransform = null;
+			if (g.transform.parent != null && !g.transform.parent.destroyed) g.transform.parent = null;
 		}
 
 		static void Send(MonoBehaviour b, string message)

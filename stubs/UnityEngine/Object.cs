@@ -85,7 +85,7 @@ namespace UnityEngine
 				if (component != source.transform)
 					map[component] = clone.AddComponent(component.GetType(), false);
 			foreach (Transform child in source.transform.children)
-				CloneTree(child.gameObject, map).transform.parentTransform = clone.transform;
+				CloneTree(child.gameObject, map).transform.parent = clone.transform;
 			return clone;
 		}
 	}
@@ -202,10 +202,9 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 		Transform parentField;
 
-		internal Transform parent { get { return parentField; } }
-
-		internal Transform parentTransform
+		internal Transform parent
 		{
+			get { return parentField; }
 			set
 			{
 				if (parentField != null) parentField.children.Remove(this);
@@ -245,7 +244,7 @@ namespace UnityEngine
 		public void SetParent(Transform newParent)
 		{
 			Vector3 world = position;
-			parentTransform = newParent;
+			parent = newParent;
 			position = world;
 		}
 	}
