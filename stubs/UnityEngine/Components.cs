@@ -14,7 +14,10 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject o in GameObject.FindGameObjectsWithTag("MainCamera"))
-					if (o.GetComponent<Camera>() != null) return o.GetComponent<Camera>();
+				{
+					Camera camera = o.GetComponent<Camera>();
+					if (camera != null) return camera;
+				}
 				return null;
 			}
 		}

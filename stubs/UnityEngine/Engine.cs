@@ -45,17 +45,21 @@ namespace UnityEngine
 		{
 			loaded = true;
 			foreach (GameObject o in objects.ToArray())
-				if (o.activeInHierarchy)
-					foreach (Component c in o.components.ToArray())
-						if (c is MonoBehaviour b && !b.awoken) WakeBehaviour(b);
+				if (o.activeInHierarchy) WakeOwn(o);
 		}
 
+		/// <summary>The object and its children, where active.</summary>
 		internal static void Wake(GameObject o)
 		{
 			if (!o.activeInHierarchy) return;
+			WakeOwn(o);
+			foreach (Transform child in o.transform.children.ToArray()) Wake(child.gameObject);
+		}
+
+		static void WakeOwn(GameObject o)
+		{
 			foreach (Component c in o.components.ToArray())
 				if (c is MonoBehaviour b && !b.awoken) WakeBehaviour(b);
-			foreach (Transform child in o.transform.children.ToArray()) Wake(child.gameObject);
 		}
 
 		internal static void WakeBehaviour(MonoBehaviour b)
