@@ -186,6 +186,7 @@ public class Saving : MonoBehaviour{
         generateMap.mapHeight = d.mapSize;
         general.startPos = new Vector2(d.startPosX, d.startPosY);
         general.difficulty = d.difficulty;
+        general.mapSize = d.mapSize;
         // This is set again after the map values, since creating the map resets the level
         // duration.
         general.levelDuration = d.levelDuration;                            //Level duration resets when map is created, so we need to set it back
@@ -233,8 +234,6 @@ public class Saving : MonoBehaviour{
             circle.freezeEffectMultiplier = data.freezeEffectMultiplier;
             circle.hasBeenOwnedMyPlayer1 = data.hasBeenOwnedMyPlayer1;
             circle.realSpeedFactors = data.realSpeedFactors;
-            circle.realCoolDownFactors = data.realCoolDownFactors;
-            circle.realRegenFactors = data.realRegenFactors;
         }
 
         // Things are recreated in saved order so general.allThings[i] matches thingDatas[i]; a

@@ -244,7 +244,7 @@ public class Thing : MonoBehaviour {
 
 				//speeds ===========
 				speedMultiplier = Mathf.Clamp (freezeFactor *  circle.realSpeedFactors [player.id], 0.01f, 100f); //this also involves general power differences between the players
-				coolDownMultiplier = Mathf.Clamp (freezeFactor *  circle.realCoolDownFactors [player.id], 0.05f, 50f);
+				coolDownMultiplier = Mathf.Clamp (circle.realCoolDownFactors [player.id] / freezeFactor, 0.05f, 50f);
                 
 				// Cooldowns tick at deltaTime divided by the multiplier. A multiplier of 2 makes
 				// them run half as fast, and 0.5 makes them run twice as fast. The clamp to
@@ -1635,8 +1635,8 @@ public class Thing : MonoBehaviour {
 		public void ApplyFreeze(float tduration, float tslowDown, Thing dealingThing) {
 			ShowFreezeVisual ();
 			freezeDuration = Mathf.Max (freezeDuration, tduration);
-			// The lowest factor wins. 0.5 halves speed, and since cooldowns divide by the same
-			// factor, they tick at half speed too.
+			// The lowest factor wins. 0.5 halves speed, and since the cooldown multiplier is
+			// divided by the same factor, cooldowns tick at half speed too.
 			freezeFactor = Mathf.Min (freezeFactor, tslowDown);
 		}
 

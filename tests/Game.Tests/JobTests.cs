@@ -282,6 +282,8 @@ public class JobTests
 		fresh.Run("press LoadFromMainMenu");
 		Assert.Equal(circles, fresh.Run("circles"));
 		Assert.Equal(things, Things(fresh));
+		fresh.Run("press ShowIngameMenu", "press QuitAndShowFinish", "press RestartLevel", "run 1");
+		Assert.Equal(9, fresh.general.circles.Count);
 	}
 
 	static string Things(Play play)

@@ -240,6 +240,9 @@ public class RuleTests
 		guard.ApplyFreeze(8, 0.8f, null);
 		Assert.Equal(8, guard.freezeDuration);
 		Assert.Equal(0.5f, guard.freezeFactor);
+		guard.coolDown = 5;
+		play.Run("run 1");
+		Assert.Equal(5 - Time.deltaTime * 0.5f, guard.coolDown, 4);
 
 		play.Run("run 520");
 		Assert.True(guard.hp < 300);
@@ -266,6 +269,13 @@ public class RuleTests
 		foreach (Thing t in bonus) t.Destroy(null);
 		Assert.Equal(1, play.Start.realRegenFactors[1]);
 		Assert.Equal(1, play.Start.realCoolDownFactors[1]);
+
+		Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+		play.Make("Circle healer", play.Start, 1);
+		play.Run("press ShowIngameMenu", "press SaveGame", "press ShowIngameMenu", "press LoadGame");
+		Assert.Equal(3, play.Start.realRegenFactors[1]);
+		play.Find("Circle healer", 1).Destroy(null);
+		Assert.Equal(1, play.Start.realRegenFactors[1]);
 	}
 
 	[Fact]
