@@ -111,7 +111,7 @@ public class Arrow : MonoBehaviour {
 				if(thingType.lineAttackRadius<=0){
 					generateMap.CreateSplashEffect(currentPos.x,currentPos.y,thingType);
 				}
-				for(int i=0; i<circle.things.Count; i++){
+				for(int i=circle.things.Count-1; i>=0; i--){
 					if(circle.things[i].CanBeFoughtByPlayer(player)==1){
 						if(Vector2.Distance(currentPos,circle.things[i].currentPos)<=thingType.splashRadius){
 							ApplyPoisonsAndOthers(circle.things[i]);
@@ -122,7 +122,7 @@ public class Arrow : MonoBehaviour {
 				// Splash also reaches things in neighbouring circles, as the radius can cross
 				// region edges.
 				foreach(Circle tcircle in circle.connectedCircles){
-					for(int j=0; j<tcircle.things.Count; j++){
+					for(int j=tcircle.things.Count-1; j>=0; j--){
 						if(tcircle.things[j].CanBeFoughtByPlayer(player)==1){
 							if(Vector2.Distance(currentPos,tcircle.things[j].currentPos)<=thingType.splashRadius){
 								ApplyPoisonsAndOthers(tcircle.things[j]);
@@ -136,7 +136,7 @@ public class Arrow : MonoBehaviour {
 		} else if(thingType.lineAttackRadius>0){
 			//attack what's in line upon walk
 			float damageX=thingType.damage*Time.deltaTime;
-			for(int i=0; i<circle.things.Count; i++){
+			for(int i=circle.things.Count-1; i>=0; i--){
 				if(circle.things[i].CanBeFoughtByPlayer(player)==1){
 					if(Vector2.Distance(currentPos,circle.things[i].currentPos)<=thingType.lineAttackRadius){
 						ApplyPoisonsAndOthers(circle.things[i]);
@@ -145,7 +145,7 @@ public class Arrow : MonoBehaviour {
 				}
 			}
 			foreach(Circle tcircle in circle.connectedCircles){
-				for(int j=0; j<tcircle.things.Count; j++){
+				for(int j=tcircle.things.Count-1; j>=0; j--){
 					if(tcircle.things[j].CanBeFoughtByPlayer(player)==1){
 						if(Vector2.Distance(currentPos,tcircle.things[j].currentPos)<=thingType.lineAttackRadius){
 							ApplyPoisonsAndOthers(tcircle.things[j]);

@@ -66,9 +66,9 @@ public class GenerateMap : MonoBehaviour
 			// Rejects circles on the outer ring, so the start has neighbours on all four sides
 			// when the search succeeds.
 			while(general.playerStartCircle.currentPos.x < general.circleSizeInNodes || 
-				  general.playerStartCircle.currentPos.x > (mapWidth - 1) * general.circleSizeInNodes ||
+				  general.playerStartCircle.currentPos.x > (mapWidth - 1) * (general.circleSizeInNodes + general.halfConnectionLength) - general.circleSizeInNodes ||
 				  general.playerStartCircle.currentPos.y < general.circleSizeInNodes ||
-				  general.playerStartCircle.currentPos.y > (mapHeight - 1) * general.circleSizeInNodes)
+				  general.playerStartCircle.currentPos.y > (mapHeight - 1) * (general.circleSizeInNodes + general.halfConnectionLength) - general.circleSizeInNodes)
 			{
 				general.playerStartCircle = general.circles[Mathf.RoundToInt(Mathf.Floor(Random.Range(0, general.circles.Count - 0.001f)))];
 				tsafety--;
@@ -494,7 +494,7 @@ public class GenerateMap : MonoBehaviour
 		
 		if(tthingType != null)
 		{
-			tconnection.thing = CreateThing(0, 0, tthingType, null, tplayer, tconnection, 0);
+			tconnection.thing = CreateThing(0, 0, tthingType, c1, tplayer, tconnection, 0);
 		}
 
 		int direction = General.PointDirection(c1.transform.position.x, c1.transform.position.y, c2.transform.position.x, c2.transform.position.y);

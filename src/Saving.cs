@@ -51,27 +51,28 @@ public class Saving : MonoBehaviour{
         }
         Debug.Log("Loading..");
 
-        // Stays 1 for the whole rebuild and goes back to 0 only at the end; an exception while
-        // reading skips the reset and leaves it at 1.
-        loadingIsInProgress = 1;
-
-        // Everything is destroyed before the file is opened, so a missing or unreadable save file
-        // still leaves the map emptied.
-        DestroyEverythingSavable();         //So we can create and maintain the conectivity option etc. 
-
+        // The save is read and closed before anything is destroyed, so a missing or unreadable
+        // save file leaves the game as it was.
         BinaryFormatter bformatter = new BinaryFormatter();
         bformatter.Binder = new SaveGameBinder();                       //Only the game's own save types may be read back
+        GameState d;
         // FileMode.Open throws when only the folder exists and the file does not.
-        FileStream file = File.Open("Saves/savegame.sav", FileMode.Open);
-        GameState d = (GameState)bformatter.Deserialize(file);
+        using (FileStream file = File.Open("Saves/savegame.sav", FileMode.Open)) {
+            d = (GameState)bformatter.Deserialize(file);
+        }
         Debug.Log("Load things to create: "+d.thingDatas.Count);
 
-        ReCreateEverythingFromLoad(d);
+        // Stays 1 for the whole rebuild and goes back to 0 at the end, even when the rebuild throws.
+        loadingIsInProgress = 1;
+
+        DestroyEverythingSavable();         //So we can create and maintain the conectivity option etc. 
+
+        try {
+            ReCreateEverythingFromLoad(d);
+        } finally {
+            loadingIsInProgress = 0;
+        }
         Debug.Log("Siia võiks lisada: thingbuttonite refresh, kaamera refresh, selectioni refresh");
-
-        file.Close();
-
-        loadingIsInProgress = 0;
 
         Debug.Log("Successfully loaded");        //Debugging
     }
@@ -236,9 +237,12 @@ public class Saving : MonoBehaviour{
             circle.realSpeedFactors = data.realSpeedFactors;
         }
 
-        // Things are recreated in saved order so general.allThings[i] matches thingDatas[i]; a
-        // thing's connectionId is read from general.connections, which only gets filled further
-        // down, so any id of 0 or more here indexes a list that is still empty.
+        // Connections are created before things, so a thing's connectionId finds its connection in
+        // general.connections; their things are set further down.
+        for (i = 0; i < d.connectionDatas.Count; i++) {
+            generateMap.CreateConnection(general.circles[d.connectionDatas[i].circle1Id], general.circles[d.connectionDatas[i].circle2Id], null, null);
+        }
+        // Things are recreated in saved order so general.allThings[i] matches thingDatas[i].
         for (i = 0; i < d.thingDatas.Count; i++) {          //Searching for a connecion isn't optimized, but doesn't matter
             Connection spawnConnection = null;
             if (d.thingDatas[i].connectionId >= 0) {
@@ -308,7 +312,7 @@ public class Saving : MonoBehaviour{
             thing.seekTargetTimer = data.seekTargetTimer;
             thing.UpdateVisualsByFreezeEtc();
         }
-        // Connections are rebuilt after things so connection.thing can point to an already created
+        // Connection things are set after things so connection.thing can point to an already created
         // thing; thingId below 0 leaves the connection without one.
         for (i = 0; i < d.connectionDatas.Count; i++) {
             Thing connectionThing = null;           //Can't just get ThingType, since thing us in other 
@@ -317,7 +321,7 @@ public class Saving : MonoBehaviour{
                 connectionThing = general.allThings[d.connectionDatas[i].thingId];
                 thingType = connectionThing.thingType;
             }
-            Connection connection = generateMap.CreateConnection(general.circles[d.connectionDatas[i].circle1Id], general.circles[d.connectionDatas[i].circle2Id], null, null);
+            Connection connection = general.connections[i];
             connection.thing = connectionThing;
         }
         // Called once after every connection exists, so each circle gets its connection list built

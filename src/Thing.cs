@@ -762,9 +762,9 @@ public class Thing : MonoBehaviour {
 		}
 
 		public	void MoveToRandomNearbyPoint () {
-				float xx = 0;
-				float yy = 0;
-				while (xx == 0 && yy == 0) {
+				float xx = currentPos.x;
+				float yy = currentPos.y;
+				while (xx == currentPos.x && yy == currentPos.y) {
 						// Rounding turns each offset into -1, 0 or 1 grid steps.
 						xx = currentPos.x + Mathf.RoundToInt (UnityEngine.Random.Range (-1f, 1f));
 						yy = currentPos.y + Mathf.RoundToInt (UnityEngine.Random.Range (-1f, 1f)); 
@@ -1139,7 +1139,9 @@ public class Thing : MonoBehaviour {
 										targetThing.TakeDamage (amount, thing, 0, 0, currentPos, thingType.knockBackDistance);
 								} else {
 										// get all things within a radius and hit everyone once!
-										for (int ii = 0; ii < circle.things.Count; ii++) {
+										// Counted down, so a thing that dies and leaves the list
+										// does not make the next one skipped.
+										for (int ii = circle.things.Count - 1; ii >= 0; ii--) {
 												// Splash hits every attackable thing in range, in
 												// this circle and connected ones. The direct target
 												// is hit only if it is inside the radius.
@@ -1149,7 +1151,7 @@ public class Thing : MonoBehaviour {
 												}
 										}
 										foreach (Circle tcircle in circle.connectedCircles) {
-												for (int ii = 0; ii < tcircle.things.Count; ii++) {
+												for (int ii = tcircle.things.Count - 1; ii >= 0; ii--) {
 														if (tcircle.things[ii].CanBeFoughtByPlayer(player) == 1 && Vector2.Distance (currentPos, tcircle.things [ii].currentPos) <= thingType.splashRadius) {
 																ApplyPoisonAndOthersToAThing(tcircle.things[ii]);
 																tcircle.things [ii].TakeDamage (amount, thing, 0, 0, currentPos, thingType.knockBackDistance);
@@ -1270,9 +1272,9 @@ public class Thing : MonoBehaviour {
 		if (targetThing == null) {
 			for (int i = 0; i < circle.connections.Count; i++) {
 				Connection tconnection = circle.connections [i];
-				// Walls on connections are taken when they belong to another player, whether or
-				// not they can be attacked.
-				if (tconnection.thing != null && tconnection.thing.player != player) {				
+				// Walls on connections are taken when they belong to another player and can be
+				// attacked.
+				if (tconnection.thing != null && tconnection.thing.CanBeFoughtByPlayer (player) == 1) {				
 					targetThing = tconnection.thing;
 					break;
 				}
@@ -1329,7 +1331,9 @@ public class Thing : MonoBehaviour {
 						}
 				}
 
-				if (hp <= 0) {	
+				// Destroy takes the thing out of general.allThings at once, so a second hit in the
+				// same frame does not destroy it again.
+				if (hp <= 0 && general.allThings.Contains (thing)) {	
 						//xp frag creates something
 						if (dealingThing != null && dealingThing.thingType.fragCreateThingType != null && thingType != dealingThing.thingType.fragCreateThingType && thingType.isBuilding==0) {
 								for(int i=0 ; i < dealingThing.thingType.fragCreateThingAmount ; i++){
@@ -1380,8 +1384,9 @@ public class Thing : MonoBehaviour {
 						removeFlashTimer = manageUI.flashDuration;
 				}
 				// Hp is floored after healing. At 10 hp, +0.5 gives 10.5, which floors back to 10,
-				// so heals below 1 have no lasting effect on whole hp values.
-				hp = Mathf.RoundToInt (Mathf.Floor (hp + tamount));
+				// so heals below 1 have no lasting effect on whole hp values; a fraction left by
+				// poison or burn is kept rather than floored away.
+				hp = Mathf.Max (hp, Mathf.RoundToInt (Mathf.Floor (hp + tamount)));
 				hp = Mathf.Min (hp, thingType.hp);
 
 				UpdateHealthBar ();

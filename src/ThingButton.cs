@@ -54,9 +54,8 @@ public class ThingButton : MonoBehaviour
 			manageUI.ShowToolTip(transform.position.x-0.5f*manageUI.buttonSize, transform.position.y-0.5f*manageUI.buttonSize, thingType.toolTip);
 		}
 		
-		// Affordability is checked for players[1], which needs at least two players even though
-		// the guard only requires one.
-		if(general.players.Count > 0)
+		// Affordability is checked for players[1], so at least two players are needed.
+		if(general.players.Count > 1)
 		{
 			if(general.HasResourcesToBuy(general.players[1], thingType) == 1)
 			{

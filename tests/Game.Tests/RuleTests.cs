@@ -158,6 +158,12 @@ public class RuleTests
 		Assert.True(play.Human.resources[2] > 0);
 		Assert.Equal(0, play.Human.resources[2] % 20);
 		Assert.Equal(play.Human.resources[2] / 2, owner.resources[2]);
+		Thing twice = play.Make("Golem", corner, 2);
+		int golems = owner.thingsOfType[golem.thingType.id];
+		twice.TakeDamage(1000, tower, 0, 0, tower.currentPos, 0);
+		twice.TakeDamage(1000, tower, 0, 0, tower.currentPos, 0);
+		Assert.Equal(41, play.Human.thingsOfTypeFraggedEver[golem.thingType.id]);
+		Assert.Equal(golems - 1, owner.thingsOfType[golem.thingType.id]);
 
 		Thing necro = play.Make("Necro", corner, 2);
 		Thing worker = play.Make("Worker", corner, 1);
@@ -413,5 +419,8 @@ public class RuleTests
 		using (FileStream file = File.Create("Saves/savegame.sav"))
 			new BinaryFormatter().Serialize(file, new System.Collections.Hashtable());
 		Assert.Throws<SerializationException>(() => play.general.saving.Load());
+		Assert.Equal(circles, play.general.circles);
+		Assert.Equal(0, play.general.saving.loadingIsInProgress);
+		File.Open("Saves/savegame.sav", FileMode.Open).Close();
 	}
 }
